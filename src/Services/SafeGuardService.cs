@@ -102,7 +102,7 @@ public class SafeGuardService
             var hyphenCountInBase = baseDomain.Count(c => c == '-');
             var hyphenCountInFull = host.Count(c => c == '-');
 
-            // "a-b-c-d.com" trips the first rule with 3 hyphens in its base. "a-b.c-d-e.com" trips
+            // "a-b-c-d.com" trips the first rule with 3 hyphens in its base. "a-b-c.d-e-f.com" trips
             // the second with 4 hyphens across the whole host.
             if (hyphenCountInBase >= 3 || hyphenCountInFull >= 4)
             {
