@@ -14,16 +14,18 @@ public static class StorageService
 
     public static AppSettings LoadSettings()
     {
-        if (!File.Exists(SettingsPath))
+        var path = SettingsPath;
+        if (!File.Exists(path))
             return new AppSettings { TrustedShops = GetDefaultTrustedShops() };
 
-        return JsonSerializer.Deserialize<AppSettings>(File.ReadAllText(SettingsPath)) ?? new AppSettings();
+        return JsonSerializer.Deserialize<AppSettings>(File.ReadAllText(path)) ?? new AppSettings();
     }
 
     public static void SaveSettings(AppSettings settings)
     {
-        Directory.CreateDirectory(Path.GetDirectoryName(SettingsPath)!);
-        File.WriteAllText(SettingsPath, JsonSerializer.Serialize(settings));
+        var path = SettingsPath;
+        Directory.CreateDirectory(Path.GetDirectoryName(path)!);
+        File.WriteAllText(path, JsonSerializer.Serialize(settings));
     }
 
     /// <summary>
