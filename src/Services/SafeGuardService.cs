@@ -97,8 +97,8 @@ public class SafeGuardService
         if (parts.Length >= 2)
         {
             // Takes the second-to-last label, for example "cheap-bag-sale" in
-            // "cheap-bag-sale.com". Its condition is always true inside this block.
-            var baseDomain = parts.Length >= 2 ? parts[^2] : parts[0]; // 直前のドメイン部分
+            // "cheap-bag-sale.com".
+            var baseDomain = parts[^2]; // 直前のドメイン部分
             var hyphenCountInBase = baseDomain.Count(c => c == '-');
             var hyphenCountInFull = host.Count(c => c == '-');
 
